@@ -96,6 +96,7 @@ namespace AlbumDownloader
                 var webResponse = (HttpWebResponse)webRequest.GetResponse();
                 var responseStream = webResponse.GetResponseStream();
                 System.Drawing.Image img = System.Drawing.Image.FromStream(responseStream);
+                webResponse.Close();
                 _previewPBQueue.Enqueue((System.Drawing.Image)img);
                 app.Invoke(new MethodInvoker(app.UpdatePreviewPB));
             }
@@ -184,12 +185,11 @@ namespace AlbumDownloader
                     while (startIndex == 0 || (totalEntries % maximumRC <= 0 && feed.Entries.Count > 0))
                     {
                         photoQuery.NumberToRetrieve = 80;
-                        photoQuery.StartIndex = startIndex;
+                        photoQuery.StartIndex = totalEntries + 1;
                         if (uiElements.numChecked)
                         {
-                            // With the count option on, each page asks for num entries while
-                            // startIndex still advances by 80. A num other than 80 therefore
-                            // leaves gaps, or makes the loop end after the first page.
+                            // With the count option on, each page asks for num entries. A num
+                            // that is not a multiple of 80 makes the loop end after the first page.
                             photoQuery.NumberToRetrieve = uiElements.num;
                         }
                         // The images array is shared by every entry on this page. ListViewItem
@@ -364,6 +364,7 @@ namespace AlbumDownloader
                         var responseStream = webResponse.GetResponseStream();
                         System.Drawing.Image img = System.Drawing.Image.FromStream(responseStream);
                         img.Save(tmpFile + "." + n.Groups[1].Value);
+                        webResponse.Close();
 
                         listViewString[0] = tmpListViewItem.SubItems[0].Text;
                         listViewString[1] = tmpListViewItem.SubItems[1].Text;
