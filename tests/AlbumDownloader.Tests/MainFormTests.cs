@@ -10,7 +10,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
-using AlbumDownloader;
 using Xunit;
 
 namespace AlbumDownloader.Tests
