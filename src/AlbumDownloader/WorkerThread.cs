@@ -93,11 +93,12 @@ namespace AlbumDownloader
                 // request fails inside the try.
                 url = m.Groups[1].Value + "/s144/" + m.Groups[2].Value;
                 var webRequest = (HttpWebRequest)WebRequest.Create(url);
-                var webResponse = (HttpWebResponse)webRequest.GetResponse();
-                var responseStream = webResponse.GetResponseStream();
-                System.Drawing.Image img = System.Drawing.Image.FromStream(responseStream);
-                webResponse.Close();
-                _previewPBQueue.Enqueue((System.Drawing.Image)img);
+                using (var webResponse = (HttpWebResponse)webRequest.GetResponse())
+                {
+                    var responseStream = webResponse.GetResponseStream();
+                    System.Drawing.Image img = System.Drawing.Image.FromStream(responseStream);
+                    _previewPBQueue.Enqueue((System.Drawing.Image)img);
+                }
                 app.Invoke(new MethodInvoker(app.UpdatePreviewPB));
             }
             catch (System.Exception e) {
@@ -143,15 +144,16 @@ namespace AlbumDownloader
         public void getImagelistWorker(Object data)
         {
             MainForm app = (MainForm)data;
-            List<Sorter> idCount = new List<Sorter>();
-            listViewImagesT.Clear();
-            listViewImagesTF.Clear();
-            app.Invoke(new MethodInvoker(app.ClearImageListView));
 
             for (int j = 0; j < 3; j++)
             {
                 try
                 {
+                    // Each attempt starts from empty lists, so a retry adds no photo twice.
+                    List<Sorter> idCount = new List<Sorter>();
+                    listViewImagesT.Clear();
+                    listViewImagesTF.Clear();
+                    app.Invoke(new MethodInvoker(app.ClearImageListView));
                     _infoLBQueue.Enqueue(1);
                     app.Invoke(new MethodInvoker(app.renInfoLB));
                     PicasaService service = new PicasaService("AlbumDownloader"); //1
@@ -203,12 +205,12 @@ namespace AlbumDownloader
                         foreach (PicasaEntry entry in feed.Entries)
                         {
                             DateTime test = entry.Published;
-                            // The published date is parsed from its culture-dependent ToString
-                            // form, and the date string is rebuilt with groups 3, 2 and 1 in that
+                            // The published date is written as dd.MM.yyyy HH:mm:ss whatever the
+                            // culture, and the date string is rebuilt with groups 3, 2 and 1 in that
                             // order. For "07.01.2011 13:05:09" this gives "2011.01.07 13:05:09".
                             // Both the duplicate counter and the file names in getDownloadWorker
                             // depend on this exact format.
-                            Match m1 = Regex.Match(test.ToString(), "(\\d*).(\\d*).(\\d*) (\\d*):(\\d*):(\\d*)");
+                            Match m1 = Regex.Match(test.ToString("dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), "(\\d*).(\\d*).(\\d*) (\\d*):(\\d*):(\\d*)");
                             String date = m1.Groups[3].Value + "."
                                         + m1.Groups[2].Value + "."
                                         + m1.Groups[1].Value + " "
@@ -329,13 +331,13 @@ namespace AlbumDownloader
             output += infoStr[1] + "\\" + infoStr[2] + "\\";
             System.IO.Directory.CreateDirectory(output);
             DirectoryInfo dir = new DirectoryInfo(output);
-            try
+            // A photo that fails to download or save is listed with the error in place of its
+            // file name, and the download goes on with the next one. Saved files are kept.
+            foreach (ListViewItem tmpListViewItem in listViewImagesTF.Items)
             {
-                // Any exception stops the whole remaining download silently, and files that were
-                // already saved are kept.
-                foreach (ListViewItem tmpListViewItem in listViewImagesTF.Items)
+                string[] listViewString = new string[3];
+                try
                 {
-                    string[] listViewString = new string[3];
                     Match m = Regex.Match(tmpListViewItem.SubItems[1].Text, "(\\d*).(\\d*).(\\d*) (\\d*):(\\d*):(\\d*)");
                     String tmpName = "";                   
                     if (uiElements.prefixChecked)
@@ -358,13 +360,14 @@ namespace AlbumDownloader
                     if (rgFiles.Length == 0)
                     {//unique    
                         var webRequest = (HttpWebRequest)WebRequest.Create(tmpListViewItem.SubItems[2].Text);
-                        var webResponse = (HttpWebResponse)webRequest.GetResponse();
-                        Match n = Regex.Match(webResponse.ContentType, "image/(\\S*)");
-                        tmpName = tmpName + "." + n.Groups[1].Value;
-                        var responseStream = webResponse.GetResponseStream();
-                        System.Drawing.Image img = System.Drawing.Image.FromStream(responseStream);
-                        img.Save(tmpFile + "." + n.Groups[1].Value);
-                        webResponse.Close();
+                        using (var webResponse = (HttpWebResponse)webRequest.GetResponse())
+                        {
+                            Match n = Regex.Match(webResponse.ContentType, "image/(\\S*)");
+                            tmpName = tmpName + "." + n.Groups[1].Value;
+                            var responseStream = webResponse.GetResponseStream();
+                            System.Drawing.Image img = System.Drawing.Image.FromStream(responseStream);
+                            img.Save(tmpFile + "." + n.Groups[1].Value);
+                        }
 
                         listViewString[0] = tmpListViewItem.SubItems[0].Text;
                         listViewString[1] = tmpListViewItem.SubItems[1].Text;
@@ -392,10 +395,14 @@ namespace AlbumDownloader
                         fileStream.Close();
                     }
                 }
-            }
-            catch (System.Exception e)
-            {
-
+                catch (System.Exception e)
+                {
+                    listViewString[0] = tmpListViewItem.SubItems[0].Text;
+                    listViewString[1] = tmpListViewItem.SubItems[1].Text;
+                    listViewString[2] = e.Message;
+                    _listViewQueue.Enqueue(listViewString);
+                    app.Invoke(new MethodInvoker(app.UpdateDownloadListView));
+                }
             }
         }
     }

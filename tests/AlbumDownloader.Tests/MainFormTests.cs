@@ -25,8 +25,8 @@ namespace AlbumDownloader.Tests
         {
             Directory.CreateDirectory(Albums);
             Directory.SetCurrentDirectory(Albums);
-            // README's start sets LANG=de_DE.UTF-8: the worker threads format dates as dd.MM.yyyy.
-            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            // A month-first culture with 12-hour times: the photos' dates must not depend on it.
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -91,23 +91,30 @@ namespace AlbumDownloader.Tests
         }
 
         // Starts a job as a person would and pumps the form's messages until its thread has ended.
-        void Run(Action start)
+        // A message box of the job's is answered, after onDialog has run.
+        void Run(Action start, Action onDialog = null)
         {
             start();
             Stopwatch time = Stopwatch.StartNew();
+            HashSet<Form> answered = new HashSet<Form>();
             while (form.jobThread.IsAlive)
             {
                 Assert.True(time.Elapsed < TimeSpan.FromSeconds(60), "the job did not end");
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != form && answered.Add(f)).ToArray())
+                {
+                    onDialog();
+                    dialog.BeginInvoke(new MethodInvoker(dialog.Close));
+                }
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
             Application.DoEvents();
         }
 
-        List<string[]> List(string user, string album)
+        List<string[]> List(string user, string album, Action onDialog = null)
         {
             form.albumUrlTB.Text = "https://picasaweb.google.com/photos/" + user + "/albums/" + album;
-            Run(form.listBT.PerformClick);
+            Run(form.listBT.PerformClick, onDialog);
             return form.imageListView.Items.Cast<ListViewItem>()
                 .Select(item => item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()).ToList();
         }
@@ -158,21 +165,28 @@ namespace AlbumDownloader.Tests
         }
 
         [Fact]
-        public void ListingPagesAnAlbumOfMoreThan80PhotosOnce()
+        public void ListingPagesAnAlbumOfMoreThan80PhotosOnceAlsoAfterARetry()
         {
-            standIn.Album("1003", "503", Enumerable.Range(0, 81).Select(i => T0.AddMinutes(i)).ToArray());
-            List<string[]> rows = List("1003", "503");
+            string[] files = standIn.Album("1003", "503", Enumerable.Range(0, 81).Select(i => T0.AddMinutes(i)).ToArray());
+            // The stand-in can't put this caption in a feed, so the second page fails until it is mended.
+            File.WriteAllText(files[80] + ".txt", "\u0001");
+            List<string[]> rows = List("1003", "503", () => File.WriteAllText(files[80] + ".txt", "mended"));
             Assert.Equal(81, rows.Count);
             Assert.Equal(81, rows.Select(r => r[2]).Distinct().Count());
+            Assert.All(rows, r => Assert.Equal("1", r[3]));
         }
 
         [Fact]
-        public void ChoosingARowShowsA144PixelPreview()
+        public void ChoosingEachRowInTurnShowsA144PixelPreview()
         {
-            standIn.Album("1004", "504", T0);
+            standIn.Album("1004", "504", T0, T0, T0);
             List("1004", "504");
-            Run(() => form.imageListView.Items[0].Selected = true);
-            Assert.Equal(144, Math.Max(form.previewPB.Image.Width, form.previewPB.Image.Height));
+            foreach (ListViewItem item in form.imageListView.Items)
+            {
+                form.previewPB.Image = null;
+                Run(() => item.Selected = true);
+                Assert.Equal(144, Math.Max(form.previewPB.Image.Width, form.previewPB.Image.Height));
+            }
         }
 
         [Fact]
@@ -206,17 +220,21 @@ namespace AlbumDownloader.Tests
         }
 
         [Fact]
-        public void ADownloadStopsAtAMissingPhotoAndKeepsWhatItSaved()
+        public void ADownloadListsPhotosThatFailWithTheirErrorAndGoesOn()
         {
-            string[] files = standIn.Album("1007", "507", T0, T0.AddSeconds(1), T0.AddSeconds(2));
+            string[] files = standIn.Album("1007", "507", T0, T0.AddSeconds(1), T0.AddSeconds(2), T0.AddSeconds(3));
             List("1007", "507");
+            File.WriteAllText(files[3], "no photo");
+            File.WriteAllText(files[2], "no photo");
             File.Delete(files[1]);
             Run(form.downloadBT.PerformClick);
 
-            string output = "C:\\output\\1007\\507\\";
-            Assert.True(File.Exists(output + T0.AddSeconds(2).ToLocalTime().ToString("yyyyMMdd_HHmmss") + ".png"));
-            Assert.False(File.Exists(output + T0.ToLocalTime().ToString("yyyyMMdd_HHmmss") + ".png"));
-            Assert.Single(form.downloadListView.Items);
+            string saved = T0.ToLocalTime().ToString("yyyyMMdd_HHmmss") + ".png";
+            Assert.Equal(new[] { "C:\\output\\1007\\507\\" + saved }, Directory.GetFiles(".", "C:*507*").Select(Path.GetFileName));
+            string[] shown = form.downloadListView.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToArray();
+            Assert.Equal(4, shown.Length);
+            Assert.Contains("(404)", shown[2]);
+            Assert.Equal(saved, shown[3]);
         }
     }
 }
