@@ -150,7 +150,7 @@ namespace AlbumDownloader
                 try
                 {
                     // Each attempt starts from empty lists, so a retry adds no photo twice.
-                    List<Sorter> idCount = new List<Sorter>();
+                    List<Sorter> dateCounts = new List<Sorter>();
                     listViewImagesT.Clear();
                     listViewImagesTF.Clear();
                     app.Invoke(new MethodInvoker(app.ClearImageListView));
@@ -204,13 +204,13 @@ namespace AlbumDownloader
 
                         foreach (PicasaEntry entry in feed.Entries)
                         {
-                            DateTime test = entry.Published;
+                            DateTime published = entry.Published;
                             // The published date is written as dd.MM.yyyy HH:mm:ss whatever the
                             // culture, and the date string is rebuilt with groups 3, 2 and 1 in that
                             // order. For "07.01.2011 13:05:09" this gives "2011.01.07 13:05:09".
                             // Both the duplicate counter and the file names in getDownloadWorker
                             // depend on this exact format.
-                            Match m1 = Regex.Match(test.ToString("dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), "(\\d*).(\\d*).(\\d*) (\\d*):(\\d*):(\\d*)");
+                            Match m1 = Regex.Match(published.ToString("dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), "(\\d*).(\\d*).(\\d*) (\\d*):(\\d*):(\\d*)");
                             String date = m1.Groups[3].Value + "."
                                         + m1.Groups[2].Value + "."
                                         + m1.Groups[1].Value + " "
@@ -221,17 +221,16 @@ namespace AlbumDownloader
                             images[1] = date;
                             images[2] = entry.Content.Src.ToString();
                             bool found = false;
-                            int jump = 0;
+                            int sequence = 0;
                             int idx = 0;
                             images[4] = entry.Summary.Text.Replace("\n", "\r\n");
 
                             bool date_condition_from = true;
                             if (uiElements.dateFromChecked)
                             {
-                                DateTime mohw = entry.Published;
                                 // The "from" bound is exclusive: a photo published exactly at
                                 // dateFrom is dropped. The "till" bound is inclusive.
-                                if (mohw.CompareTo(uiElements.dateFrom) <= 0)
+                                if (published.CompareTo(uiElements.dateFrom) <= 0)
                                 {
                                     date_condition_from = false;
                                 }
@@ -240,8 +239,7 @@ namespace AlbumDownloader
                             bool date_condition_till = true;
                             if (uiElements.dateTillChecked)
                             {
-                                DateTime mohw = entry.Published;
-                                if (mohw.CompareTo(uiElements.dateTill) == 1)
+                                if (published.CompareTo(uiElements.dateTill) == 1)
                                 {
                                     date_condition_till = false;
                                 }
@@ -253,42 +251,40 @@ namespace AlbumDownloader
                                 // Sorter list keeps a running count per date string, and that
                                 // count becomes the item's sequence number (column 3), which is
                                 // later added to the file name.
-                                foreach (Sorter stuff in idCount)
+                                foreach (Sorter sorter in dateCounts)
                                 {
-                                    if (stuff.dateTime.Equals(date, StringComparison.Ordinal))
+                                    if (sorter.dateTime.Equals(date, StringComparison.Ordinal))
                                     {
-                                        Sorter insertImageData;
-                                        insertImageData = new Sorter();
-                                        insertImageData = stuff;
-                                        insertImageData.idCount += 1;
-                                        idx = stuff.index;
+                                        Sorter incremented = sorter;
+                                        incremented.idCount += 1;
+                                        idx = sorter.index;
                                         found = true;
-                                        jump = insertImageData.idCount;
+                                        sequence = incremented.idCount;
                                     }
                                 }
                                 if (found)
                                 {
-                                    images[3] = jump.ToString();
-                                    Sorter overwritee;
-                                    overwritee = new Sorter();
-                                    overwritee.index = idx;
-                                    overwritee.dateTime = date;
-                                    overwritee.idCount = jump;
+                                    images[3] = sequence.ToString();
+                                    Sorter updated;
+                                    updated = new Sorter();
+                                    updated.index = idx;
+                                    updated.dateTime = date;
+                                    updated.idCount = sequence;
                                     // Sorter is a struct, so the copy that was incremented inside
                                     // the foreach has to be written back into the list by index.
-                                    // Each stored index equals the entry's position in idCount,
+                                    // Each stored index equals the entry's position in dateCounts,
                                     // because entries are only ever appended.
-                                    idCount[overwritee.index] = overwritee;
+                                    dateCounts[updated.index] = updated;
                                 }
                                 else
                                 {
                                     images[3] = "1";
                                     Sorter newImageData;
                                     newImageData = new Sorter();
-                                    newImageData.index = idCount.Count;
+                                    newImageData.index = dateCounts.Count;
                                     newImageData.dateTime = date;
                                     newImageData.idCount = 1;
-                                    idCount.Add(newImageData);
+                                    dateCounts.Add(newImageData);
                                 }
                                 ListViewItem lvi = new ListViewItem(images);
                                 listViewImagesT.Items.Add(lvi);
