@@ -97,7 +97,7 @@ namespace AlbumDownloader
                 {
                     var responseStream = webResponse.GetResponseStream();
                     System.Drawing.Image img = System.Drawing.Image.FromStream(responseStream);
-                    _previewPBQueue.Enqueue((System.Drawing.Image)img);
+                    _previewPBQueue.Enqueue(img);
                 }
                 app.Invoke(new MethodInvoker(app.UpdatePreviewPB));
             }
@@ -186,7 +186,7 @@ namespace AlbumDownloader
                     // of 80, so the loop stops after the third page.
                     while (startIndex == 0 || (totalEntries % maximumRC <= 0 && feed.Entries.Count > 0))
                     {
-                        photoQuery.NumberToRetrieve = 80;
+                        photoQuery.NumberToRetrieve = maximumRC;
                         photoQuery.StartIndex = totalEntries + 1;
                         if (uiElements.numChecked)
                         {
