@@ -1,4 +1,4 @@
-#region Referenced references
+#region Using directives
 
 using System;
 using System.Collections.Concurrent;
